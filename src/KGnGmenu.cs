@@ -264,6 +264,7 @@ namespace KGnGmenuBD
             g_valueB = valueB;
             // Each call replaces the proxy with a new channel, which starts a new session.
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKGnGmenuWCF>(valueA, valueB).Channel;
+            ((IClientChannel)com).Faulted += OnChannelFaulted;
         }
 
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)

@@ -39,8 +39,8 @@ namespace KGnGmenuServer
 
         static void Main(string[] args)
         {
-            Start(int.Parse(args[0]));
-            Console.WriteLine("Stand-in server listening on net.tcp://localhost:" + args[0] + "/IKGnGmenuWCF");
+            ServiceHost host = Start(int.Parse(args[0]));
+            Console.WriteLine("Stand-in server listening on " + host.Description.Endpoints[0].Address);
             Thread.Sleep(Timeout.Infinite);
         }
 

@@ -246,7 +246,7 @@ namespace KGnGmenuBD
 
         /// <summary>
         /// Rebuilds the channel and logs in again with the cached values. A login result of 1 is
-        /// raised as COMException carrying the server's error text, which stops the retry.
+        /// raised as COMException carrying the error text, which stops the retry.
         /// </summary>
         private void InicializaServer()
         {
@@ -262,7 +262,10 @@ namespace KGnGmenuBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call replaces the proxy with a new channel, which starts a new session.
+            // Each call replaces the proxy with a new channel, which starts a new session. The
+            // previous channel is aborted so its connection is released.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKGnGmenuWCF>(valueA, valueB).Channel;
             ((IClientChannel)com).Faulted += OnChannelFaulted;
         }
@@ -288,13 +291,13 @@ namespace KGnGmenuBD
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException e)
             {
                 p_data_out = 0;
                 p_txtError = e.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e)
             {
@@ -522,7 +525,20 @@ namespace KGnGmenuBD
                     channel.Abort();
                     return;
                 }
-                channel.Close();
+                // Close also throws when the server can't be reached in time; the channel is
+                // then aborted.
+                try
+                {
+                    channel.Close();
+                }
+                catch (CommunicationException)
+                {
+                    channel.Abort();
+                }
+                catch (TimeoutException)
+                {
+                    channel.Abort();
+                }
             }
         }
 

@@ -83,6 +83,8 @@ namespace KGnGmenuBD.Tests
             Assert.Equal(new object[] { "luis" }, dataOut);
             Assert.Equal(1, Login(other, "luis", "", out dataOut, out error));
             Assert.Equal("Usuario o contraseña vacíos", error);
+            server.Restart();
+            Assert.Equal(1, other.ProgramLogin(new object[] { "luis", "clave" }, out dataOut, out error));
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace KGnGmenuBD
         /// Must be called before any other member, because it creates the channel every call uses.
         /// The values are kept so a later reconnect can rebuild the same channel.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         System.DateTime BuscarFechaServidor();

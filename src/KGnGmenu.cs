@@ -241,7 +241,7 @@ namespace KGnGmenuBD
         /// Kept from the last Set_Appserver and ProgramLogin calls so InicializaServer can rebuild
         /// the channel and repeat the login without the caller.
         /// </summary>
-        String g_valueA, g_valueB, g_Txterror;
+        String g_host, g_port, g_Txterror;
         Object g_data_in, g_data_out;
 
         /// <summary>
@@ -250,7 +250,7 @@ namespace KGnGmenuBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -258,15 +258,15 @@ namespace KGnGmenuBD
 
         #region BLOQUE DE FUNC. DEL IKGnGmenu
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             // Each call replaces the proxy with a new channel, which starts a new session. The
             // previous channel is aborted so its connection is released.
             if (com != null)
                 ((IClientChannel)com).Abort();
-            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKGnGmenuWCF>(valueA, valueB).Channel;
+            com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKGnGmenuWCF>(host, port).Channel;
             ((IClientChannel)com).Faulted += OnChannelFaulted;
         }
 

@@ -9,18 +9,17 @@ using System.Xml;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Opens a channel of contract T to net.tcp://valueA:valueB/T, where valueA is the server's host
-    /// name and valueB its TCP port. NetTcp gives the session the contract requires; there is no
-    /// transport security.
+    /// Opens a channel of contract T to net.tcp://host:port/T. NetTcp gives the session the
+    /// contract requires; there is no transport security.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel { get; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name));
             KnownTypesSerializerBehavior.Apply(factory.Endpoint);
             Channel = factory.CreateChannel();
         }

@@ -76,7 +76,7 @@ namespace KGnGmenuBD
             // The service expects an object array. DBNull becomes "", and any non-array value is
             // wrapped, so Params = 5 is sent as { 5 }.
             Params = Params is DBNull ? "" : Params;
-            object[] p = (Params is object[] && Params as object[] != null) ? ((object[])Params) : new object[] { Params };
+            object[] p = Params as object[] ?? new object[] { Params };
             object res;
             try
             {
@@ -116,7 +116,7 @@ namespace KGnGmenuBD
             // Data must be DBNull or an object array. DBNull is sent as { "" }. The cast runs
             // outside the try, so any other type raises InvalidCastException rather than
             // COMException.
-            object[] p = (!(Data is DBNull)) ? (object[])Data : p = new object[] { "" };
+            object[] p = !(Data is DBNull) ? (object[])Data : new object[] { "" };
             try
             {
                 return com.AS_DataRequest(ProviderName, p);
@@ -309,7 +309,7 @@ namespace KGnGmenuBD
         {
             // Same input rule as AS_DataRequest: DBNull is sent as { "" }, any non-array raises
             // InvalidCastException outside the try.
-            object[] p = (!(pDataIN is DBNull)) ? (object[])pDataIN : p = new object[] { "" };
+            object[] p = !(pDataIN is DBNull) ? (object[])pDataIN : new object[] { "" };
             try
             {
                 int iRetorno = com.Generic(p, out object[] pDataOUT_tmp);

@@ -388,8 +388,7 @@ namespace KGnGmenuBD
             {
                 // The cast sits inside the try, so a non-array argument is reported as
                 // COMException with the exception type name.
-                object[] pArrPrograma_p = (object[])pArrPrograma;
-                com.BuscarPathProgramaArreglo(pArrPrograma_p, pStParams, pStTipUsua, pStCodUsua, out object[] pDataOUT_tmp);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out object[] pDataOUT_tmp);
                 pDataOUT = pDataOUT_tmp;
             }
             catch (FaultException ee)
@@ -414,9 +413,7 @@ namespace KGnGmenuBD
         {
             try
             {
-                object[] p = (object[])pDataIN;
-                int iRetorno = com.GenerarRMT(p);
-                return iRetorno;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ee)
             {
@@ -440,8 +437,7 @@ namespace KGnGmenuBD
         {
             try
             {
-                object[] p = (object[])pDataIN;
-                com.AsignaEmpresa(p);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ee)
             {
@@ -463,11 +459,9 @@ namespace KGnGmenuBD
 
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
-            object[] p;
             try
             {
-                p = (object[])pDataIN;
-                int iRetorno = com.EjecutarSQL(p, out object[] pDataOUT_p, out pStError);
+                int iRetorno = com.EjecutarSQL((object[])pDataIN, out object[] pDataOUT_p, out pStError);
                 pDataOUT = pDataOUT_p;
                 return iRetorno;
             }
@@ -477,19 +471,16 @@ namespace KGnGmenuBD
             }
             catch (CommunicationException)
             {
-                // Reconnects and logs in again, then repeats the call once. p is recast because
-                // the assignment inside the try is not definitely assigned here.
+                // Reconnects and logs in again, then repeats the call once.
                 InicializaServer();
-                p = (object[])pDataIN;
-                int iRetorno = com.EjecutarSQL(p, out object[] pDataOUT_p, out pStError);
+                int iRetorno = com.EjecutarSQL((object[])pDataIN, out object[] pDataOUT_p, out pStError);
                 pDataOUT = pDataOUT_p;
                 return iRetorno;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                p = (object[])pDataIN;
-                int iRetorno = com.EjecutarSQL(p, out object[] pDataOUT_p, out pStError);
+                int iRetorno = com.EjecutarSQL((object[])pDataIN, out object[] pDataOUT_p, out pStError);
                 pDataOUT = pDataOUT_p;
                 return iRetorno;
             }
